@@ -12,7 +12,7 @@ namespace BugReporter
 	/// Lets the user pick which collection actions run, shown as a tri-state tree with one root per
 	/// category. Edits go to a private copy of the configuration.
 	/// </summary>
-	public class ConfigurationPageControl : System.Windows.Forms.UserControl
+	public class ConfigurationPageControl : System.Windows.Forms.UserControl, IReportConfiguration
 	{
         private System.Windows.Forms.Label label4;
 		private System.Windows.Forms.Label label3;

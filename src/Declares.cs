@@ -13,6 +13,7 @@ namespace BugReporter
 		internal static string TOOL_NAME = "BisConfigCollector";
 		internal static string DEFAULT_OUTFILE_NAME = "BisConfigCollection";
 		internal static string ZIP_FILE_EXTENSION = ".zip";
+		internal static string CONFIG_FILE_NAME = "BisConfigCollector.xml";
 		
 		internal static string BugReporterHelpFile = "BugReporter.chm";
 		

@@ -104,6 +104,7 @@ namespace BugReporter
             // 
             resources.ApplyResources(this.descriptionPageControl1, "descriptionPageControl1");
             this.descriptionPageControl1.Name = "descriptionPageControl1";
+            this.descriptionPageControl1.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.descriptionPageControl1_KeyPress);
             // 
             // DescriptionPage
             // 

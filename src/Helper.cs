@@ -6,8 +6,6 @@ using System.Windows.Forms;
 using System.Collections;
 using System.IO;
 
-using IxdalinSt.Bis;
-using IxdalinST.BIS.Core;
 
 
 

@@ -1,0 +1,10 @@
+namespace BugReporter
+{
+	/// <summary>
+	/// The answers that a question offers the user.
+	/// </summary>
+	public enum UserAcknowledgmentOptions
+	{
+		YesNo
+	}
+}

@@ -1,0 +1,11 @@
+namespace BugReporter
+{
+	/// <summary>
+	/// The user's answer to a question.
+	/// </summary>
+	public enum UserAcknowledgmentResults
+	{
+		Yes,
+		No
+	}
+}

@@ -19,6 +19,8 @@ namespace BugReporter
 		private Button btnCreate;
 		private Button btnClose;
 		private ReportControler reportControler;
+		private TextBox messageLog;
+		private int messageLogHeight;
 
 		public event ActivateAppHandler ActivateAppEvent;
 
@@ -30,8 +32,9 @@ namespace BugReporter
 			btnCreate.Text = Resources.BTN_CreateReport;
 			btnClose.Text = Resources.BTN_Close;
 
+			messageLog = (TextBox)configurationPageControl.Controls.Find("editOutput", true)[0];
 			reportControler = new ReportControler(this, descriptionPage, attachmentPage, configurationPageControl);
-			configurationPageControl.initTreeNode(reportControler.ReadConfig(Path.Combine(Application.StartupPath, Declares.CONFIG_FILE_NAME)));
+			configurationPageControl.initTreeNode(reportControler.ReadConfig(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Declares.CONFIG_FILE_NAME)));
 			configurationPageControl.BugReportPathFileName = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + @"\";
 		}
 
@@ -89,6 +92,11 @@ namespace BugReporter
 			}
 
 			btnCreate.Enabled = false;
+			// Under Mono a control that scrolls on this thread while the progress window's thread runs
+			// its own message loop freezes both (mono/mono#20598). The message log scrolls as the
+			// report adds lines, so it is folded to no height until the report has ended.
+			messageLogHeight = messageLog.Height;
+			messageLog.Height = 0;
 			// The work folder ends in a separator, so that files named by appending to it land inside.
 			string workFolder = Path.Combine(Path.GetTempPath(), Declares.TOOL_NAME) + Path.DirectorySeparatorChar;
 			ReportControler.DoBugReport doBugReport = new ReportControler.DoBugReport(reportControler.GenerateBugReport);
@@ -103,7 +111,12 @@ namespace BugReporter
 			}
 			finally
 			{
-				BeginInvoke(new MethodInvoker(delegate { btnCreate.Enabled = true; }));
+				BeginInvoke(new MethodInvoker(delegate
+				{
+					messageLog.Height = messageLogHeight;
+					messageLog.ScrollToCaret();
+					btnCreate.Enabled = true;
+				}));
 			}
 		}
 

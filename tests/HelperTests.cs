@@ -1,0 +1,111 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace BugReporter.Tests
+{
+	/// <summary>
+	/// The rules of Helper that the actions rest on.
+	/// </summary>
+	public class HelperTests
+	{
+		private readonly ReportRun run = new ReportRun(ReportRun.WriteConfig(new string[0]));
+
+		private Helper NewHelper()
+		{
+			return new Helper(run.UI, run.Configuration, run.UI);
+		}
+
+		[Fact]
+		public void CategoryNamesMapInTheirSpellingsAndUnknownNamesGiveUnknown()
+		{
+			Assert.Equal(ReportCategory.VideoEngine, Helper.GetReportCategory("Video Engine"));
+			Assert.Equal(ReportCategory.VideoEngine, Helper.GetReportCategory("video"));
+			Assert.Equal(ReportCategory.EventLog, Helper.GetReportCategory("EventLog"));
+			Assert.Equal(ReportCategory.BisPlatform, Helper.GetReportCategory("BIS Platform"));
+			Assert.Equal(ReportCategory.eLicensing, Helper.GetReportCategory("Licensing"));
+			Assert.Equal(ReportCategory.BisGeneral, Helper.GetReportCategory("General"));
+			Assert.Equal(ReportCategory.Unknown, Helper.GetReportCategory("Coffee Machine"));
+		}
+
+		[Fact]
+		public void EngineCategoriesAreAvailableOnlyWithAnInstallationPath()
+		{
+			const string key = @"SOFTWARE\Security Systems\Automation Engine";
+			Assert.False(Helper.IsReportCategoryAvailable("Automation Engine"));
+			TestEnvironment.SetLocalMachineValue(key, "InstallationPath", string.Empty);
+			Assert.False(Helper.IsReportCategoryAvailable("Automation Engine"));
+			TestEnvironment.SetLocalMachineValue(key, "InstallationPath", "/opt/automation");
+			Assert.True(Helper.IsReportCategoryAvailable("Automation"));
+			TestEnvironment.DeleteLocalMachineKey(key);
+			Assert.True(Helper.IsReportCategoryAvailable("General"));
+			Assert.True(Helper.IsReportCategoryAvailable("Coffee Machine"));
+		}
+
+		[Fact]
+		public void CopyDirectoryKeepsToTheAgeLimitAndThePattern()
+		{
+			string source = TestEnvironment.NewFolder("source");
+			TestEnvironment.WriteFile(source, "new.log", "new");
+			TestEnvironment.WriteFile(source, "notes.txt", "notes");
+			TestEnvironment.WriteFile(source, "sub/deep.log.1", "deep");
+			File.SetLastWriteTime(TestEnvironment.WriteFile(source, "old.log", "old"), DateTime.Now.AddDays(-10));
+
+			string logs = Path.Combine(TestEnvironment.NewFolder("target"), "logs");
+			NewHelper().CopyDirectory(source, logs, true, 7, "*.log*");
+			Assert.Equal(new[] { "new.log" }, Array.ConvertAll(Directory.GetFiles(logs), Path.GetFileName));
+			Assert.True(File.Exists(Path.Combine(logs, "sub", "deep.log.1")));
+
+			string all = Path.Combine(TestEnvironment.NewFolder("target"), "all");
+			NewHelper().CopyDirectory(source, all, false, 0);
+			Assert.Equal(3, Directory.GetFiles(all).Length);
+			Assert.False(Directory.Exists(Path.Combine(all, "sub")));
+		}
+
+		[Fact]
+		public void CopyFilesExSplitsTheWildcardPathIntoFolderAndPattern()
+		{
+			string source = TestEnvironment.NewFolder("source");
+			TestEnvironment.WriteFile(source, "a.xml", "a");
+			TestEnvironment.WriteFile(source, "b.txt", "b");
+			string target = TestEnvironment.NewFolder("target");
+
+			NewHelper().CopyFilesEx(source + @"\*.xml", target);
+			Assert.Equal(new[] { "a.xml" }, Array.ConvertAll(Directory.GetFiles(target), Path.GetFileName));
+		}
+
+		[Fact]
+		public void DeleteDirectoryByAgeKeepsOlderFilesAndThenFails()
+		{
+			string recent = TestEnvironment.NewFolder("recent");
+			TestEnvironment.WriteFile(recent, "a.log", "a");
+			NewHelper().DeleteDirectory(recent, true, 5);
+			Assert.False(Directory.Exists(recent));
+
+			string mixed = TestEnvironment.NewFolder("mixed");
+			TestEnvironment.WriteFile(mixed, "a.log", "a");
+			File.SetLastAccessTime(TestEnvironment.WriteFile(mixed, "old.log", "old"), DateTime.Now.AddDays(-30));
+			Assert.ThrowsAny<IOException>(() => NewHelper().DeleteDirectory(mixed, true, 5));
+			Assert.Equal(new[] { "old.log" }, Array.ConvertAll(Directory.GetFiles(mixed), Path.GetFileName));
+		}
+
+		[Fact]
+		public void BackupCommandComesFromTheRegistryWithTheTargetPath()
+		{
+			const string key = @"SOFTWARE\Security Systems\Multi BIS\PlatformPlugins\Manager";
+			TestEnvironment.SetLocalMachineValue(key, "Backup", "\"/opt/bis/Backup.exe\" /full \"%TARGETPATH%\"");
+			Assert.Equal("\"/opt/bis/Backup.exe\" /full \"/tmp/report/Backup\"", Helper.GetBackupApplicationPath(ReportCategory.MultiBIS, "/tmp/report/Backup"));
+			Assert.Equal(string.Empty, Helper.GetBackupApplicationPath(ReportCategory.BisPlatform, "/tmp/report/Backup"));
+			TestEnvironment.DeleteLocalMachineKey(key);
+		}
+
+		[Fact]
+		public void BackupActionWithoutACommandIsReportedAndTheReportGoesOn()
+		{
+			ReportRun backup = new ReportRun(ReportRun.WriteConfig(new[] { "Multi BIS|Configuration backup|EXTERNAL_BACKUP_APP||Backup|false|true|false|true" }));
+			backup.Attach(TestEnvironment.WriteFile(TestEnvironment.NewFolder("attachments"), "notes.txt", "my notes"));
+			Assert.True(File.Exists(backup.Generate()));
+			Assert.Contains(Resources.MSG_ERR_TITLE + ": " + string.Format(Resources.MSG_ERR_DBBackup_Failed, "Multi BIS", string.Empty), backup.UI.Messages);
+		}
+	}
+}

@@ -260,7 +260,8 @@ namespace BugReporter
             eventHandled = false;
 
             myProcess.StartInfo.Arguments = aryStrCommandLine;
-            myProcess.StartInfo.FileName = appData;
+            // The file name is passed without its quotes: Mono does not find a quoted file name.
+            myProcess.StartInfo.FileName = appData.Trim('"');
             myProcess.StartInfo.CreateNoWindow = true;
             myProcess.EnableRaisingEvents = true;
             myProcess.Exited += new EventHandler(myProcess_Exited);

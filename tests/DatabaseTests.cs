@@ -1,12 +1,13 @@
 using System.Collections.Generic;
+using System.IO;
 using Npgsql;
 using Xunit;
 
 namespace BugReporter.Tests
 {
 	/// <summary>
-	/// The event log database action, against the PostgreSQL database that the platform registry
-	/// names (see README).
+	/// The database actions: the event log database, against the PostgreSQL database that the
+	/// platform registry names, and the backup program that an engine's registry names (see README).
 	/// </summary>
 	public class DatabaseTests
 	{
@@ -56,6 +57,29 @@ namespace BugReporter.Tests
 			Assert.Contains("Schema version:".PadRight(30) + "4.2.0", info);
 			Assert.Contains("Last error:".PadRight(30) + "Disk full", info);
 			Assert.StartsWith("PGDMP", files["EventLogBackup.bak"]);
+		}
+
+		[Fact]
+		public void BackupProgramThatTheRegistryNamesWritesEachBackupToItsTargetFolder()
+		{
+			TestEnvironment.Init();
+			string command = "\"" + Path.Combine(TestEnvironment.RepositoryFolder, "stubs", "ConfigBackup.exe") + "\" /config \"{0}\" /target \"%TARGETPATH%\"";
+			string security = TestEnvironment.NewFolder("security");
+			TestEnvironment.WriteFile(security, "Security.xml", "<security/>");
+			TestEnvironment.SetLocalMachineValue(@"SOFTWARE\Security Systems\Security Engine", "InstallationPath", security);
+			TestEnvironment.SetLocalMachineValue(@"SOFTWARE\Security Systems\Security Engine\PlatformPlugins\Manager", "Backup", string.Format(command, security));
+			string bis = TestEnvironment.NewFolder("bis");
+			TestEnvironment.WriteFile(bis, "Platform.xml", "<platform/>");
+			TestEnvironment.SetLocalMachineValue(@"SOFTWARE\Security Systems\BIS\PlatformPlugins\Manager", "Backup", string.Format(command, bis));
+
+			ReportRun run = new ReportRun(ReportRun.WriteConfig(new[] {
+				"Security Engine|Configuration backup|EXTERNAL_BACKUP_APP||SecurityBackup|false|true|false|true",
+				"General|Platform database|DB||PlatformBackup|false|true|false|true" }));
+			run.Attach(TestEnvironment.WriteFile(TestEnvironment.NewFolder("attachments"), "notes.txt", "my notes"));
+			Dictionary<string, string> files = ReportRun.ReadZip(run.Generate());
+
+			Assert.Contains("<security/>", files["SecurityBackup/ConfigBackup.tar"]);
+			Assert.Contains("<platform/>", files["PlatformBackup/ConfigBackup.tar"]);
 		}
 	}
 }

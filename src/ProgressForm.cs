@@ -232,7 +232,6 @@ namespace BugReporter
 			this.MinimizeBox = false;
 			this.Name = "ProgressForm";
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
-			this.TopMost = true;
 			this.ResumeLayout(false);
 		}
 	}

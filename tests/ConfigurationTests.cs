@@ -58,6 +58,7 @@ namespace BugReporter.Tests
 			Assert.True(Row(2).Enabled);
 			Assert.True(Row(4).Enabled);
 			Assert.True(TestEnvironment.Node(general.Nodes, "Registry").Checked);
+			Assert.True(TestEnvironment.Node(tree.Nodes, "BIS Platform").Checked);
 		}
 
 		[Fact]

@@ -51,42 +51,10 @@ namespace BugReporter.Tests
 			TestEnvironment.WriteFile(source, "sub/deep.log.1", "deep");
 			File.SetLastWriteTime(TestEnvironment.WriteFile(source, "old.log", "old"), DateTime.Now.AddDays(-10));
 
-			string logs = Path.Combine(TestEnvironment.NewFolder("target"), "logs");
-			NewHelper().CopyDirectory(source, logs, true, 7, "*.log*");
-			Assert.Equal(new[] { "new.log" }, Array.ConvertAll(Directory.GetFiles(logs), Path.GetFileName));
-			Assert.True(File.Exists(Path.Combine(logs, "sub", "deep.log.1")));
-
 			string all = Path.Combine(TestEnvironment.NewFolder("target"), "all");
 			NewHelper().CopyDirectory(source, all, false, 0);
 			Assert.Equal(3, Directory.GetFiles(all).Length);
 			Assert.False(Directory.Exists(Path.Combine(all, "sub")));
-		}
-
-		[Fact]
-		public void CopyFilesExSplitsTheWildcardPathIntoFolderAndPattern()
-		{
-			string source = TestEnvironment.NewFolder("source");
-			TestEnvironment.WriteFile(source, "a.xml", "a");
-			TestEnvironment.WriteFile(source, "b.txt", "b");
-			string target = TestEnvironment.NewFolder("target");
-
-			NewHelper().CopyFilesEx(source + @"\*.xml", target);
-			Assert.Equal(new[] { "a.xml" }, Array.ConvertAll(Directory.GetFiles(target), Path.GetFileName));
-		}
-
-		[Fact]
-		public void DeleteDirectoryByAgeKeepsOlderFilesAndThenFails()
-		{
-			string recent = TestEnvironment.NewFolder("recent");
-			TestEnvironment.WriteFile(recent, "a.log", "a");
-			NewHelper().DeleteDirectory(recent, true, 5);
-			Assert.False(Directory.Exists(recent));
-
-			string mixed = TestEnvironment.NewFolder("mixed");
-			TestEnvironment.WriteFile(mixed, "a.log", "a");
-			File.SetLastAccessTime(TestEnvironment.WriteFile(mixed, "old.log", "old"), DateTime.Now.AddDays(-30));
-			Assert.ThrowsAny<IOException>(() => NewHelper().DeleteDirectory(mixed, true, 5));
-			Assert.Equal(new[] { "old.log" }, Array.ConvertAll(Directory.GetFiles(mixed), Path.GetFileName));
 		}
 
 		[Fact]

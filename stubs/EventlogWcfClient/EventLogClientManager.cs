@@ -59,7 +59,7 @@ namespace EventlogWcfClient
 			string host;
 			string databaseName;
 			ReadPlatformSettings(out host, out databaseName);
-			using (NpgsqlConnection connection = new NpgsqlConnection(GetConnectionString(host, databaseName)))
+			using (NpgsqlConnection connection = new NpgsqlConnection(PostgresHost.GetConnectionString(host, ServiceUser, null, databaseName)))
 			{
 				connection.Open();
 			}
@@ -83,7 +83,7 @@ namespace EventlogWcfClient
 			// The size only scales the reported percentage; a compressed dump stays well below it,
 			// so the reports run low until the final 100.
 			double databaseBytes;
-			using (NpgsqlConnection connection = new NpgsqlConnection(GetConnectionString(host, databaseName)))
+			using (NpgsqlConnection connection = new NpgsqlConnection(PostgresHost.GetConnectionString(host, ServiceUser, null, databaseName)))
 			using (NpgsqlCommand command = new NpgsqlCommand("select pg_database_size(current_database())", connection))
 			{
 				connection.Open();
@@ -164,16 +164,6 @@ namespace EventlogWcfClient
 		{
 			Func<int, bool> handler = Callback.BackupPercentCompleteHandler;
 			return handler == null || handler(percent);
-		}
-
-		static string GetConnectionString(string host, string databaseName)
-		{
-			NpgsqlConnectionStringBuilder builder = new NpgsqlConnectionStringBuilder();
-			builder.Host = host;
-			builder.Username = ServiceUser;
-			builder.Database = databaseName;
-			builder.Pooling = false;
-			return builder.ConnectionString;
 		}
 
 		/// <summary>

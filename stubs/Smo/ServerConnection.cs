@@ -93,17 +93,7 @@ namespace Microsoft.SqlServer.Management.Common
 
 		string GetConnectionString(string database)
 		{
-			NpgsqlConnectionStringBuilder builder = new NpgsqlConnectionStringBuilder();
-			builder.Host = host;
-			builder.Username = userName;
-			if (!string.IsNullOrEmpty(password))
-			{
-				builder.Password = password;
-			}
-			builder.Database = database;
-			// Without pooling, Disconnect really ends the session on the server.
-			builder.Pooling = false;
-			return builder.ConnectionString;
+			return PostgresHost.GetConnectionString(host, userName, password, database);
 		}
 	}
 }

@@ -52,11 +52,10 @@ namespace BugReporter
 
                     if (attachmentFile.type == "image")
                     {
-                        FileInfo fi = new FileInfo(newName);
                         // Images are saved again as JPEG under a .jpg name, e.g. "shot.png"
-                        // becomes "shot.jpg". Replace acts on every match of the extension in the
-                        // name, not only the last one.
-                        newName = newName.Replace(fi.Extension, ".jpg");
+                        // becomes "shot.jpg" and "shot" becomes "shot.jpg". Only the last
+                        // extension is replaced.
+                        newName = Path.ChangeExtension(newName, ".jpg");
                         attachmentFile.image.Save(Path.Combine(TargetPath, newName), ImageFormat.Jpeg);
                     }
                     else
@@ -67,7 +66,8 @@ namespace BugReporter
                         File.Copy(source, Path.Combine(TargetPath, newName), true);
                     }
                 }
-                catch (UnauthorizedAccessException ex)
+                // A file that can't be read or written is noted, and the next one is copied.
+                catch (Exception ex)
                 {
                     ProgressData.StepString = string.Format(Resources.MSG_ERR_CopyAttachmentFailed, ex.Message);
                     uiBugConfiguration.AddInfo(Resources.MSG_ERR_CopyAttachmentFailed, attachmentFile.name);

@@ -152,8 +152,8 @@ namespace BugReporter
                     continue;
                 }
 
-				// When this box is checked, locked actions are left out of the tree.
-				if(this.chkShowAll.Checked == true)
+				// Unless this box is checked, locked actions are left out of the tree.
+				if(this.chkShowAll.Checked == false)
 				{// filter all locked actions
 					if(row.Locked)
 						continue;

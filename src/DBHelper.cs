@@ -76,7 +76,7 @@ namespace BugReporter
             catch (System.Data.SqlClient.SqlException e)
             {
                 uiServices.ShowInformationEx(string.Format(Resources.MSG_ERR_DBConnect_Failed, SQlServerInstanceName, dataBaseName), e);
-                return true;
+                return false;
             }
 
             bConnected = true;
@@ -229,7 +229,7 @@ namespace BugReporter
 			}
 			catch(Exception ex)
 			{
-				uiServices.ShowInformationEx(Resources.MSG_ERR_DBConnect_Failed, ex);
+				uiServices.ShowInformationEx(string.Format(Resources.MSG_ERR_DBBackup_Failed, sqlServerInstanceName, dbName), ex);
 				return false;
 			}
 
@@ -294,10 +294,12 @@ namespace BugReporter
                 {
                 }
 
+                myProcess.Dispose();
                 return false;
             }
 
             // True only if the Exited handler has run.
+            myProcess.Dispose();
             return eventHandled;
         }
 

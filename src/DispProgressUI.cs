@@ -112,14 +112,18 @@ namespace BugReporter
                 }
                 ev = null;
             }
+            // The next plain StartProgressBar shows the plain form again.
+            AutoProgress = false;
         }
 
         public void UpdateProgressDisplay(UpdateProgressArgs progressData)
         {
-            if ((ProgressForm != null))
+            // Read once: the form's thread clears the field when the form closes.
+            ProgressForm progressForm = ProgressForm;
+            if ((progressForm != null))
             {
                 System.Threading.Thread thisThread = System.Threading.Thread.CurrentThread;
-                this.ProgressForm.ShowProgress(thisThread, progressData);
+                progressForm.ShowProgress(thisThread, progressData);
             }
         }
 
@@ -150,9 +154,10 @@ namespace BugReporter
         private bool MainForm_Activated(object sender, EventArgs e)
         {
             //Bring the progress form back to front 
-            if ((ProgressForm != null) && (ProgressForm.Visible))
+            ProgressForm progressForm = ProgressForm;
+            if ((progressForm != null) && (progressForm.Visible))
             {
-                ProgressForm.BringProgressToFront(sender, e);
+                progressForm.BringProgressToFront(sender, e);
             }
             // Always reports the event as handled.
             return true;

@@ -69,8 +69,8 @@ namespace BugReporter
 		#endregion
 
 		/// <summary>
-		/// Reset by DumpAllFileInfos for each folder that has files, so only the first file of a
-		/// folder prints the table header.
+		/// Reset by DumpAllFileInfos for each folder that has files and cleared by DumpFileInfo once
+		/// it has written the table header, so only the first listed file of a folder prints it.
 		/// </summary>
 		private bool bWriteHeader = true;
 
@@ -357,8 +357,8 @@ namespace BugReporter
 				{
 					// Uses the last access time, not the creation time, to judge age.
 					System.DateTime dtCreated = System.IO.File.GetLastAccessTime(fi.FullName);
-					// Files older than the limit are skipped and kept, so the folder is not empty
-					// and the Directory.Delete below throws.
+					// Files older than the limit are skipped and kept, and so is the folder that
+					// holds them.
 					if ((System.DateTime.Now - dtCreated).Days > lMaxAgeInDays )
 						continue;
 				}
@@ -368,8 +368,9 @@ namespace BugReporter
 				System.IO.File.Delete(fi.FullName);
 			}
 
-            // Non-recursive delete; it throws if any file or subfolder remains.
-            System.IO.Directory.Delete(sourceDirectory);
+            // Non-recursive delete, only once no file or subfolder remains.
+            if (sourceFolder.GetFileSystemInfos().Length == 0)
+                System.IO.Directory.Delete(sourceDirectory);
         }
 
 		public static void SetDirectoryAccessRights(string directoryPath)
@@ -427,6 +428,7 @@ namespace BugReporter
                             "File version");
                         sw.WriteLine(tmpHeader);
                         sw.WriteLine("--------------------------------------------------------------------------------------------------------------------");
+                        bWriteHeader = false;
                     }
 
                     UpdateProgress(uiProgress, string.Empty, string.Format(Resources.INFO_FileInfo1, fileInfo.Name));
@@ -471,7 +473,6 @@ namespace BugReporter
 						return;
 
 					this.DumpFileInfo(streamWriter, fileInfo.FullName, bWriteHeader);
-					bWriteHeader = false;
 				}				
 			}
 
@@ -508,8 +509,8 @@ namespace BugReporter
 			{
 				if (key != null)
 				{
-					sApp = (string)key.GetValue("Backup");
-					// A key without a Backup value leaves sApp null, and Replace then throws.
+					// A key without a Backup value gives an empty command.
+					sApp = (string)key.GetValue("Backup", string.Empty);
 					return (sApp.Replace("\"%TARGETPATH%\"", "\"" + sTargetPath + "\""));
 				}
 			}
@@ -547,7 +548,7 @@ namespace BugReporter
 			{
 				// An unknown key yields null, and unboxing null throws, which the catch turns into
 				// Unknown.
-				category = (ReportCategory)ht[sCategoryName.ToLower()];
+				category = (ReportCategory)ht[sCategoryName.ToLowerInvariant()];
 			}
 			catch (Exception )
 			{
@@ -844,8 +845,9 @@ namespace BugReporter
 				// The shared static struct makes concurrent calls overwrite each other's fields.
 				_ShFile.wFunc = FO_Operations.FO_COPY;
 				_ShFile.fFlags = (ushort)FO_Flags.FOF_ALLOWUNDO; 
-				_ShFile.pFrom = sSource; 
-				_ShFile.pTo = sTarget; 
+				// The shell reads both as lists that end in two nulls; the marshaller adds the second.
+				_ShFile.pFrom = sSource + '\0'; 
+				_ShFile.pTo = sTarget + '\0'; 
 
 				// Thats it!
 				SHFileOperation(ref _ShFile);

@@ -692,7 +692,7 @@ namespace BugReporter
 								string DBLastError = dbHelper.GetLastError();
 
 								// Write basic information to file
-								string TargetFile = TargetDirectory + "EventLogInfo.txt";
+								string TargetFile = Path.Combine(TargetDirectory, "EventLogInfo.txt");
 								WriteToInfoFile(TargetFile, "DB Size", DBFileSize.ToString() + " MB");
 								WriteToInfoFile(TargetFile, "Fill state", DBSizeUsagePercentage.ToString() + " KB");
 								WriteToInfoFile(TargetFile, "Schema version", DBSchemaVersion);
@@ -839,17 +839,16 @@ namespace BugReporter
 									uiBugConfiguration.AddInfo("*** Registry path '{0}' not found", strRegType + "\\" + strRegSectionPath);
 									continue;
 								}
-								// For HKCU, the value name "InstallationPath" is read, not
-								// RegValueName. The continue here skips the collapsing of doubled
-								// backslashes below.
-								strReplaceString = (string)regKey.GetValue("InstallationPath");
+								// The continue here skips the collapsing of doubled backslashes
+								// below.
+								strReplaceString = (string)regKey.GetValue(curRepl.RegValueName);
 							}
 							strStringWithSymbol = strStringWithSymbol.Replace(strSymbolKey, strReplaceString);
 							continue;
 						default:
 							// An unknown hive name is reported in a message box, and the entry is
 							// skipped.
-							MessageBox.Show("Reading config file, invalid reg type: ", strRegType);
+							MessageBox.Show("Reading config file, invalid reg type: " + strRegType);
 							continue;
 					}
 
@@ -1041,7 +1040,7 @@ namespace BugReporter
 			const string log = "log";
 			const string files = "files";
 			// The match is a case-insensitive substring test, so "Copy IIS Log Files" matches.
-			string strLong_ActionName = strActionName.ToLower();
+			string strLong_ActionName = strActionName.ToLowerInvariant();
 			if (strLong_ActionName.IndexOf(iis) != -1
 			  && strLong_ActionName.IndexOf(log) != -1
 			  && strLong_ActionName.IndexOf(files) != -1)
@@ -1060,7 +1059,7 @@ namespace BugReporter
 		{
 			const string log = "log";
 			const string files = "files";
-			string strLong_ActionName = ActionName.ToLower();
+			string strLong_ActionName = ActionName.ToLowerInvariant();
 			return (ReportCategory.VideoEngine == eCategory) && (strLong_ActionName.IndexOf(log) != -1) && (strLong_ActionName.IndexOf(files) != -1);
 		}
 		/// <summary>
@@ -1072,7 +1071,7 @@ namespace BugReporter
 		bool IsActionForPlatformConfiguration(ReportCategory eCategory, string ActionName)
 		{
 			const string configuration = "configuration";
-			string strLong_ActionName = ActionName.ToLower();
+			string strLong_ActionName = ActionName.ToLowerInvariant();
 			return (ReportCategory.BisPlatform == eCategory) && (strLong_ActionName.IndexOf(configuration) != -1);
 		}
 
@@ -1086,14 +1085,14 @@ namespace BugReporter
 		{
 			const string log = "log";
 			const string files = "files";
-			string strLong_ActionName = ActionName.ToLower();
+			string strLong_ActionName = ActionName.ToLowerInvariant();
 			return (ReportCategory.EventLog == eCategory) && (strLong_ActionName.IndexOf(log) != -1) && (strLong_ActionName.IndexOf(files) != -1);
 		}
 		bool IsActionForEventLogBasicInformation(ReportCategory eCategory, string ActionName)
 		{
 			const string basic = "basic";
 			const string information = "information";
-			string strLong_ActionName = ActionName.ToLower();
+			string strLong_ActionName = ActionName.ToLowerInvariant();
 			return (ReportCategory.EventLog == eCategory) && (strLong_ActionName.IndexOf(basic) != -1) && (strLong_ActionName.IndexOf(information) != -1);
 		}
 
@@ -1101,7 +1100,7 @@ namespace BugReporter
 		{
 			const string log = "log";
 			const string files = "files";
-			string strLong_ActionName = ActionName.ToLower();
+			string strLong_ActionName = ActionName.ToLowerInvariant();
 			return (ReportCategory.AccessEngine == eCategory) && (strLong_ActionName.IndexOf(log) != -1) && (strLong_ActionName.IndexOf(files) != -1);
 		}
 		#endregion

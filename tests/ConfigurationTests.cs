@@ -30,27 +30,21 @@ namespace BugReporter.Tests
 			return (DSConfig.ActionsRow)run.Configuration.GetCurrentConfiguration().Actions.Rows[index];
 		}
 
-		private void ShowLockedActions()
-		{
-			TestEnvironment.Find<CheckBox>(run.Configuration, "chkShowAll").Checked = false;
-		}
-
 		[Fact]
-		public void TreeHasOneRootPerAvailableCategoryWithoutLockedOrHiddenActions()
+		public void TreeHasOneRootPerAvailableCategoryAndShowAllShowsTheLockedActions()
 		{
+			Assert.Equal(new[] { "BIS Platform", "General" }, tree.Nodes.Cast<TreeNode>().Select(node => node.Text).OrderBy(text => text));
+			Assert.Equal(3, TestEnvironment.Node(tree.Nodes, "General").Nodes.Count);
+
+			TestEnvironment.Find<CheckBox>(run.Configuration, "chkShowAll").Checked = false;
 			TreeNode general = Assert.Single(tree.Nodes.Cast<TreeNode>());
 			Assert.Equal("General", general.Text);
 			Assert.Equal(new[] { "Logs", "Versions" }, general.Nodes.Cast<TreeNode>().Select(node => node.Text));
-
-			ShowLockedActions();
-			Assert.Equal(new[] { "BIS Platform", "General" }, tree.Nodes.Cast<TreeNode>().Select(node => node.Text).OrderBy(text => text));
-			Assert.Equal(3, TestEnvironment.Node(tree.Nodes, "General").Nodes.Count);
 		}
 
 		[Fact]
 		public void LockedActionsCannotBeUnchecked()
 		{
-			ShowLockedActions();
 			TreeNode general = TestEnvironment.Node(tree.Nodes, "General");
 			tree.SetNodeCheckState(TestEnvironment.Node(general.Nodes, "Registry"), CheckState.Unchecked);
 			tree.SetNodeCheckState(TestEnvironment.Node(tree.Nodes, "BIS Platform"), CheckState.Unchecked);
@@ -64,7 +58,6 @@ namespace BugReporter.Tests
 		[Fact]
 		public void UncheckingACategoryDisablesItsUnlockedActionsAndTheirHiddenTwins()
 		{
-			ShowLockedActions();
 			TreeNode general = TestEnvironment.Node(tree.Nodes, "General");
 			tree.SetNodeCheckState(general, CheckState.Unchecked);
 

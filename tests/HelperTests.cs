@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Threading;
 using Xunit;
 
 namespace BugReporter.Tests
@@ -26,6 +28,27 @@ namespace BugReporter.Tests
 			Assert.Equal(ReportCategory.eLicensing, Helper.GetReportCategory("Licensing"));
 			Assert.Equal(ReportCategory.BisGeneral, Helper.GetReportCategory("General"));
 			Assert.Equal(ReportCategory.Unknown, Helper.GetReportCategory("Coffee Machine"));
+		}
+
+		[Fact]
+		public void CategoriesAndTheIISActionAreRecognizedUnderATurkishCulture()
+		{
+			string iis = TestEnvironment.NewFolder("iis");
+			TestEnvironment.WriteFile(iis, "u_ex.log", "request");
+			ReportRun report = new ReportRun(ReportRun.WriteConfig(new[] { "General|IIS log files|FileCopy|" + iis + "|IIS|false|true|false|true" }));
+			report.Attach(TestEnvironment.WriteFile(TestEnvironment.NewFolder("attachments"), "notes.txt", "my notes"));
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+			Thread.CurrentThread.CurrentCulture = new CultureInfo("tr-TR");
+			try
+			{
+				Assert.Equal(ReportCategory.BisPlatform, Helper.GetReportCategory("BIS Platform"));
+				// Recognized as the IIS action, the row is not copied as a plain folder; there is no IIS here.
+				Assert.DoesNotContain("IIS/u_ex.log", ReportRun.ReadZip(report.Generate()).Keys);
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = culture;
+			}
 		}
 
 		[Fact]
@@ -58,12 +81,28 @@ namespace BugReporter.Tests
 		}
 
 		[Fact]
+		public void DeleteDirectoryWithAnAgeKeepsTheFilesBeyondItAndTheirFolders()
+		{
+			string folder = TestEnvironment.NewFolder("delete");
+			TestEnvironment.WriteFile(folder, "new.log", "new");
+			TestEnvironment.WriteFile(folder, "sub/new.log", "new");
+			string old = TestEnvironment.WriteFile(folder, "sub/old.log", "old");
+			File.SetLastAccessTime(old, DateTime.Now.AddDays(-10));
+
+			NewHelper().DeleteDirectory(folder, true, 5);
+			Assert.Equal(new[] { old }, Directory.GetFiles(folder, "*", SearchOption.AllDirectories));
+		}
+
+		[Fact]
 		public void BackupCommandComesFromTheRegistryWithTheTargetPath()
 		{
 			const string key = @"SOFTWARE\Security Systems\Multi BIS\PlatformPlugins\Manager";
 			TestEnvironment.SetLocalMachineValue(key, "Backup", "\"/opt/bis/Backup.exe\" /full \"%TARGETPATH%\"");
 			Assert.Equal("\"/opt/bis/Backup.exe\" /full \"/tmp/report/Backup\"", Helper.GetBackupApplicationPath(ReportCategory.MultiBIS, "/tmp/report/Backup"));
 			Assert.Equal(string.Empty, Helper.GetBackupApplicationPath(ReportCategory.BisPlatform, "/tmp/report/Backup"));
+			TestEnvironment.DeleteLocalMachineKey(key);
+			TestEnvironment.SetLocalMachineValue(key, "Restore", "\"/opt/bis/Restore.exe\"");
+			Assert.Equal(string.Empty, Helper.GetBackupApplicationPath(ReportCategory.MultiBIS, "/tmp/report/Backup"));
 			TestEnvironment.DeleteLocalMachineKey(key);
 		}
 

@@ -36,13 +36,17 @@ namespace BugReporter.Tests
 		}
 
 		[Fact]
-		public void ImageAttachmentIsSavedAsJpegUnderItsNewNameAndFilesAreCopied()
+		public void ImageAttachmentIsSavedAsJpegUnderItsNewNameAndAFailingFileStopsNoOther()
 		{
 			ReportRun run = new ReportRun(null);
 			string folder = TestEnvironment.NewFolder("attachments");
 			using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(8, 8))
 				bitmap.Save(Path.Combine(folder, "shot.png"), System.Drawing.Imaging.ImageFormat.Png);
 			run.Attach(Path.Combine(folder, "shot.png")).NewName = "screen.png";
+			run.Attach(Path.Combine(folder, "shot.png")).NewName = "photo";
+			string gone = TestEnvironment.WriteFile(folder, "gone.txt", "gone");
+			run.Attach(gone);
+			File.Delete(gone);
 			run.Attach(TestEnvironment.WriteFile(folder, "notes.txt", "my notes"));
 			Assert.True(run.Attachments.IsValid());
 
@@ -51,6 +55,8 @@ namespace BugReporter.Tests
 
 			byte[] jpeg = File.ReadAllBytes(Path.Combine(target, "screen.jpg"));
 			Assert.Equal(new byte[] { 0xFF, 0xD8 }, new[] { jpeg[0], jpeg[1] });
+			Assert.True(File.Exists(Path.Combine(target, "photo.jpg")));
+			Assert.Contains(string.Format(Resources.MSG_ERR_CopyAttachmentFailed, "gone.txt"), TestEnvironment.Find<TextBox>(run.Configuration, "editOutput").Text);
 			Assert.Equal("my notes", File.ReadAllText(Path.Combine(target, "notes.txt")));
 		}
 

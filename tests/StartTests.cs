@@ -20,7 +20,7 @@ namespace BugReporter.Tests
 				TreeNode general = TestEnvironment.Node(TestEnvironment.Find<TreeViewTriState>(form, "treeViewTriState").Nodes, "General");
 				string[] actions = general.Nodes.Cast<TreeNode>().Select(node => node.Text).ToArray();
 				Assert.Contains("Platform log files", actions);
-				Assert.DoesNotContain("Registry", actions);
+				Assert.Contains("Registry", actions);
 				Assert.EndsWith(@"\", configuration.BugReportPathFileName);
 			}
 		}

@@ -13,7 +13,7 @@ namespace BugReporter.Tests
 	{
 		private readonly ReportRun run = new ReportRun(ReportRun.WriteConfig(new string[0],
 			@"$BIS$|HKLM\SOFTWARE\Security Systems\SymbolTest|Folder",
-			@"$USER$|HKCU\Software\BisConfigCollectorSymbolTest|Ignored",
+			@"$USER$|HKCU\Software\BisConfigCollectorSymbolTest|Folder",
 			@"$GONE$|HKEY_LOCAL_MACHINE\SOFTWARE\Security Systems\Missing|Folder"));
 
 		private string ReplaceSymbols(string path)
@@ -34,7 +34,7 @@ namespace BugReporter.Tests
 		{
 			TestEnvironment.SetLocalMachineValue(@"SOFTWARE\Security Systems\SymbolTest", "Folder", @"D:\BIS\");
 			using (RegistryKey user = Registry.CurrentUser.CreateSubKey(@"Software\BisConfigCollectorSymbolTest"))
-				user.SetValue("InstallationPath", @"E:\Home");
+				user.SetValue("Folder", @"E:\Home");
 			try
 			{
 				Assert.Equal(@"D:\BIS\Logs", ReplaceSymbols(@"$BIS$\Logs"));

@@ -331,19 +331,18 @@ namespace BugReporter
 			UpdateProgress(uiProgress, string.Empty, string.Format(Resources.INFO_ExportingRegistry, sRegistryKey));
 
 			//Build the name
-			string strTargetDirectory = targetDirectory;
 			string TargetFile = sRegistryKey + ".txt";
 
 			// Backslashes and spaces in the key become underscores in the file name. Example:
 			// "HKLM\SOFTWARE\My App" gives "HKLM_SOFTWARE_My_App.txt".
 			TargetFile = TargetFile.Replace('\\', '_');
 			TargetFile = TargetFile.Replace(' ', '_');
-			TargetFile = Path.Combine(strTargetDirectory, TargetFile);
+			TargetFile = Path.Combine(targetDirectory, TargetFile);
 
 			//Using the regedit.exe tool:
 			Helper Hlp = new Helper(uiService, uiBugConfiguration, uiProgress);
 
-			Hlp.CreateDirectory(strTargetDirectory);
+			Hlp.CreateDirectory(targetDirectory);
 			//regedit.exe Command Line
 
 			//REGEDIT [/L:system] [/S] regkey value
@@ -407,7 +406,7 @@ namespace BugReporter
 				// On timeout the process has not exited, so the current time and an exit code of 0
 				// are logged instead of real exit values.
 				string strEndTime = !myProcess.HasExited ? DateTime.Now.ToString(Declares.TM_Format) : myProcess.ExitTime.ToString(Declares.TM_Format);
-				string strExitCode = !myProcess.HasExited ? 0.ToString() : myProcess.ExitCode.ToString();
+				string strExitCode = !myProcess.HasExited ? "0" : myProcess.ExitCode.ToString();
 				uiBugConfiguration.AddInfo(Resources.INFO_ProcessInfo, myProcess.StartInfo.FileName, strEndTime, strExitCode, elapsedTime);
 			}
 		}
@@ -477,7 +476,7 @@ namespace BugReporter
 				// On timeout the current time and an exit code of 0 are logged, the same as for
 				// the registry export.
 				string strEndTime = !myProcess.HasExited ? DateTime.Now.ToString(Declares.TM_Format) : myProcess.ExitTime.ToString(Declares.TM_Format);
-				string strExitCode = !myProcess.HasExited ? 0.ToString() : myProcess.ExitCode.ToString();
+				string strExitCode = !myProcess.HasExited ? "0" : myProcess.ExitCode.ToString();
 				uiBugConfiguration.AddInfo(Resources.INFO_ProcessInfo, myProcess.StartInfo.FileName, strEndTime, strExitCode, elapsedTime);
 			}
 		}
@@ -927,11 +926,11 @@ namespace BugReporter
 			directory = Path.Combine(System.Environment.GetFolderPath(
 			  Environment.SpecialFolder.CommonProgramFilesX86), @"Dibos8");
 			Hlp.DumpFileInfo(VersionInfoStreamWriter, Path.Combine(directory, "ImageDecoder.dll"), true);
-			directory = Path.Combine(System.Environment.GetFolderPath(
-			  Environment.SpecialFolder.CommonProgramFilesX86));
+			directory = System.Environment.GetFolderPath(
+			  Environment.SpecialFolder.CommonProgramFilesX86);
 			Hlp.DumpAllFileInfos(VersionInfoStreamWriter, Path.Combine(directory, "VideoEngine"), true);
-			directory = Path.Combine(System.Environment.GetFolderPath(
-			  Environment.SpecialFolder.CommonProgramFilesX86));
+			directory = System.Environment.GetFolderPath(
+			  Environment.SpecialFolder.CommonProgramFilesX86);
 			Hlp.DumpAllFileInfos(VersionInfoStreamWriter, Path.Combine(directory, "PanaWJ"), true);
 			directory = Path.Combine(System.Environment.GetFolderPath(
 			  Environment.SpecialFolder.CommonProgramFilesX86), @"VideoEngine\HikVision");
@@ -964,10 +963,10 @@ namespace BugReporter
 			UpdateProgress(uiProgress, string.Empty, string.Format(Resources.INFO_FileInfo, strPath));
 
 			// update target path with subfolder specified in cfg file
-			string inPathString = Path.Combine(targetDirectory, row.TargetFolder);
+			string strTargetDirectory = Path.Combine(targetDirectory, row.TargetFolder);
 
 			//Create the directory
-			Helper.CreateDirectoryEx(inPathString);
+			Helper.CreateDirectoryEx(strTargetDirectory);
 
 			// create file tio collect file info
 			string strInfoTargetFile = "FileInfo.TXT";
@@ -977,7 +976,7 @@ namespace BugReporter
 				// has a specified file name
 				strInfoTargetFile = row.TargetFile;
 			}
-			StreamWriter stream = File.AppendText(Path.Combine(inPathString, strInfoTargetFile));
+			StreamWriter stream = File.AppendText(Path.Combine(strTargetDirectory, strInfoTargetFile));
 
 			// get the file infos
 			Helper Hlp = new Helper(uiService, uiBugConfiguration, uiProgress);
@@ -1040,10 +1039,10 @@ namespace BugReporter
 			const string log = "log";
 			const string files = "files";
 			// The match is a case-insensitive substring test, so "Copy IIS Log Files" matches.
-			string strLong_ActionName = strActionName.ToLowerInvariant();
-			if (strLong_ActionName.IndexOf(iis) != -1
-			  && strLong_ActionName.IndexOf(log) != -1
-			  && strLong_ActionName.IndexOf(files) != -1)
+			string strLower_ActionName = strActionName.ToLowerInvariant();
+			if (strLower_ActionName.IndexOf(iis) != -1
+			  && strLower_ActionName.IndexOf(log) != -1
+			  && strLower_ActionName.IndexOf(files) != -1)
 			{
 				return true;
 			}
@@ -1059,8 +1058,8 @@ namespace BugReporter
 		{
 			const string log = "log";
 			const string files = "files";
-			string strLong_ActionName = ActionName.ToLowerInvariant();
-			return (ReportCategory.VideoEngine == eCategory) && (strLong_ActionName.IndexOf(log) != -1) && (strLong_ActionName.IndexOf(files) != -1);
+			string strLower_ActionName = ActionName.ToLowerInvariant();
+			return (ReportCategory.VideoEngine == eCategory) && (strLower_ActionName.IndexOf(log) != -1) && (strLower_ActionName.IndexOf(files) != -1);
 		}
 		/// <summary>
 		/// Method to identify if the current action is handling BisPlatform logfiles
@@ -1071,8 +1070,8 @@ namespace BugReporter
 		bool IsActionForPlatformConfiguration(ReportCategory eCategory, string ActionName)
 		{
 			const string configuration = "configuration";
-			string strLong_ActionName = ActionName.ToLowerInvariant();
-			return (ReportCategory.BisPlatform == eCategory) && (strLong_ActionName.IndexOf(configuration) != -1);
+			string strLower_ActionName = ActionName.ToLowerInvariant();
+			return (ReportCategory.BisPlatform == eCategory) && (strLower_ActionName.IndexOf(configuration) != -1);
 		}
 
 		/// <summary>
@@ -1085,23 +1084,23 @@ namespace BugReporter
 		{
 			const string log = "log";
 			const string files = "files";
-			string strLong_ActionName = ActionName.ToLowerInvariant();
-			return (ReportCategory.EventLog == eCategory) && (strLong_ActionName.IndexOf(log) != -1) && (strLong_ActionName.IndexOf(files) != -1);
+			string strLower_ActionName = ActionName.ToLowerInvariant();
+			return (ReportCategory.EventLog == eCategory) && (strLower_ActionName.IndexOf(log) != -1) && (strLower_ActionName.IndexOf(files) != -1);
 		}
 		bool IsActionForEventLogBasicInformation(ReportCategory eCategory, string ActionName)
 		{
 			const string basic = "basic";
 			const string information = "information";
-			string strLong_ActionName = ActionName.ToLowerInvariant();
-			return (ReportCategory.EventLog == eCategory) && (strLong_ActionName.IndexOf(basic) != -1) && (strLong_ActionName.IndexOf(information) != -1);
+			string strLower_ActionName = ActionName.ToLowerInvariant();
+			return (ReportCategory.EventLog == eCategory) && (strLower_ActionName.IndexOf(basic) != -1) && (strLower_ActionName.IndexOf(information) != -1);
 		}
 
 		bool IsActionForACELogfiles(ReportCategory eCategory, string ActionName)
 		{
 			const string log = "log";
 			const string files = "files";
-			string strLong_ActionName = ActionName.ToLowerInvariant();
-			return (ReportCategory.AccessEngine == eCategory) && (strLong_ActionName.IndexOf(log) != -1) && (strLong_ActionName.IndexOf(files) != -1);
+			string strLower_ActionName = ActionName.ToLowerInvariant();
+			return (ReportCategory.AccessEngine == eCategory) && (strLower_ActionName.IndexOf(log) != -1) && (strLower_ActionName.IndexOf(files) != -1);
 		}
 		#endregion
 	}

@@ -72,7 +72,7 @@ namespace BugReporter
                 // and the text box is only touched there.
                 if (this.InvokeRequired)
                 {
-                    set_BugReportPathFileNameHandler Handler = new set_BugReportPathFileNameHandler(SetBugReportPathFileName);
+                    SetBugReportPathFileNameHandler Handler = new SetBugReportPathFileNameHandler(SetBugReportPathFileName);
                     this.Invoke(Handler, new object[] { value });
                     return;
                 }
@@ -81,8 +81,8 @@ namespace BugReporter
             }
         }
         private delegate void AddInfoHandler(string Info, params object[] Params);
-        private delegate string get_BugReportPathFileNameHandler();
-        private delegate void set_BugReportPathFileNameHandler(string newValue);
+        private delegate string GetBugReportPathFileNameHandler();
+        private delegate void SetBugReportPathFileNameHandler(string newValue);
 
         private void SetBugReportPathFileName(string sNewValue)
         {
@@ -194,7 +194,7 @@ namespace BugReporter
 				subNode.SelectedImageIndex = subNode.ImageIndex;
 				// The row is kept on the node so the check handlers can write Enabled back to
 				// dsConfig.
-				subNode.Tag = (DSConfig.ActionsRow)row;
+				subNode.Tag = row;
 				subNode.Checked = row.Enabled;
 				if(row.Locked)
 					subNode.ForeColor = SystemColors.GrayText;

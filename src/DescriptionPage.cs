@@ -81,7 +81,7 @@ namespace BugReporter
         private void descriptionPageControl1_KeyPress(object sender, KeyPressEventArgs e)
         {
             //esc
-            if ((e.KeyChar == (char)(int)Keys.Escape))
+            if (e.KeyChar == (char)Keys.Escape)
                 Application.Exit();
         }
 

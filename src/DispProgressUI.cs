@@ -21,7 +21,7 @@ namespace BugReporter
             get { return ProgressForm?.GetVisibleState() == true; }
             set
             {
-                if ((ProgressForm != null)) ProgressForm.SetVisible(value);
+                if (ProgressForm != null) ProgressForm.SetVisible(value);
             }
         }
         #endregion
@@ -120,7 +120,7 @@ namespace BugReporter
         {
             // Read once: the form's thread clears the field when the form closes.
             ProgressForm progressForm = ProgressForm;
-            if ((progressForm != null))
+            if (progressForm != null)
             {
                 System.Threading.Thread thisThread = System.Threading.Thread.CurrentThread;
                 progressForm.ShowProgress(thisThread, progressData);

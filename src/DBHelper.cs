@@ -249,8 +249,8 @@ namespace BugReporter
 			// CommandLine is expected as a quoted exe path followed by a space and the arguments.
 			// For example, "\"C:\T\b.exe\" /x" gives the file "\"C:\T\b.exe\"" and the arguments
 			// "/x".
-			string appData = CommandLine.Substring(0, nPosExe + ".exe\"" .Length);
-			string aryStrCommandLine = CommandLine.Substring(nPosExe + ".exe\" " .Length);
+			string appFile = CommandLine.Substring(0, nPosExe + ".exe\"" .Length);
+			string appArguments = CommandLine.Substring(nPosExe + ".exe\" " .Length);
 
 			Helper.CreateDirectoryEx(TargetPath);
             myProcess = new Process();
@@ -259,9 +259,9 @@ namespace BugReporter
             // success.
             eventHandled = false;
 
-            myProcess.StartInfo.Arguments = aryStrCommandLine;
+            myProcess.StartInfo.Arguments = appArguments;
             // The file name is passed without its quotes: Mono does not find a quoted file name.
-            myProcess.StartInfo.FileName = appData.Trim('"');
+            myProcess.StartInfo.FileName = appFile.Trim('"');
             myProcess.StartInfo.CreateNoWindow = true;
             myProcess.EnableRaisingEvents = true;
             myProcess.Exited += new EventHandler(myProcess_Exited);

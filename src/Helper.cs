@@ -297,7 +297,7 @@ namespace BugReporter
 				DirectoryInfo di = new DirectoryInfo(TargetDirectory);
 				if (!di.Exists) di.Create();
 
-				if (fi.Exists && fi.Length.Equals((long)0) == false)
+				if (fi.Exists && fi.Length != 0)
 				{
 					UpdateProgress(uiProgress,string.Empty, string.Format(Resources.INFO_CopyFile,fi.Name));
 					File.Copy(FilePathName, System.IO.Path.Combine(TargetDirectory, fi.Name));
@@ -356,10 +356,10 @@ namespace BugReporter
 				if (lMaxAgeInDays > 0)
 				{
 					// Uses the last access time, not the creation time, to judge age.
-					System.DateTime dtCreated = System.IO.File.GetLastAccessTime(fi.FullName);
+					System.DateTime dtLastAccess = System.IO.File.GetLastAccessTime(fi.FullName);
 					// Files older than the limit are skipped and kept, and so is the folder that
 					// holds them.
-					if ((System.DateTime.Now - dtCreated).Days > lMaxAgeInDays )
+					if ((System.DateTime.Now - dtLastAccess).Days > lMaxAgeInDays )
 						continue;
 				}
 
@@ -632,7 +632,7 @@ namespace BugReporter
 		{
 			string sqlServerInstanceName = null;
 
-			string sRegKey = string.Format(@"SOFTWARE\Security Systems\Platform");
+			string sRegKey = @"SOFTWARE\Security Systems\Platform";
 			using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(sRegKey))
 			{
 				if (key != null)
@@ -650,7 +650,7 @@ namespace BugReporter
 		{
 			string logbookDatabaseName = null;
 
-			string sRegKey = string.Format(@"SOFTWARE\Security Systems\Platform");
+			string sRegKey = @"SOFTWARE\Security Systems\Platform";
 			using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(sRegKey))
 			{
 				if (key != null)

@@ -6,7 +6,7 @@ using Xunit;
 namespace BugReporter.Tests
 {
 	/// <summary>
-	/// What one report with the shipped configuration holds, job by job.
+	/// What one report with the shipped configuration holds, part by part.
 	/// </summary>
 	public class ReportTests : IClassFixture<ShippedReport>
 	{
